@@ -67,10 +67,10 @@ namespace Encryptions
             try
             {
                 // Read the input file
-                FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
+                using FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
 
                 // Create the output file
-                FileStream fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
+                using FileStream fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
 
                 byte[] keyBytes = new byte[16];
 
@@ -80,7 +80,7 @@ namespace Encryptions
                 RijndaelManaged RijndaelCipher = new RijndaelManaged { Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7, KeySize = keylength, BlockSize = keylength, Key = keyBytes, IV = salt16 };
 
                 // Create the CryptoStream
-                CryptoStream cs = new CryptoStream(fsOut, RijndaelCipher.CreateEncryptor(), CryptoStreamMode.Write);
+                using CryptoStream cs = new CryptoStream(fsOut, RijndaelCipher.CreateEncryptor(), CryptoStreamMode.Write);
 
                 // Read from the input file and write to the crypto stream
                 int data;
@@ -102,7 +102,7 @@ namespace Encryptions
             catch (Exception ex)
             {
                 isDone = false;
-                throw new Exception(ex.Message);
+                throw new Exception(ex.Message, ex);
             }
             return isDone;
         }
