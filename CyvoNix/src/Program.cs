@@ -20,9 +20,9 @@ namespace CyvoNix
                 // destination; any other count only prints a message and the zero summary.
                 if (args != null && args.Length == 3)
                 {
-                    string PASSPHRASE = args[0].ToString().Trim();
-                    string SOURCE_PATH = args[1].ToString().Trim();
-                    string DESTINATION_PATH = args[2].ToString().Trim();
+                    string PASSPHRASE = args[0].Trim();
+                    string SOURCE_PATH = args[1].Trim();
+                    string DESTINATION_PATH = args[2].Trim();
                     // The passphrase is never echoed; only a mask shows whether one was given.
                     Console.WriteLine(DateTime.Now.ToString(TIMESTAMP) + " PASSPHRASE: " + (string.IsNullOrEmpty(PASSPHRASE) ? "" : "********"));
                     Console.WriteLine(DateTime.Now.ToString(TIMESTAMP) + " SOURCE_PATH: " + SOURCE_PATH);
