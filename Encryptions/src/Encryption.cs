@@ -23,8 +23,7 @@ namespace Encryptions
             Pkcs5S2ParametersGenerator parametersGenerator = new Pkcs5S2ParametersGenerator();
             parametersGenerator.Init(passwordBytes, salt16, itrcount);
             
-            ParametersWithIV parametersWithIV = new ParametersWithIV(parametersGenerator.GenerateDerivedParameters(keylength), new byte[keylength]);
-            KeyParameter keyParam = (KeyParameter)parametersWithIV.Parameters;
+            KeyParameter keyParam = (KeyParameter)parametersGenerator.GenerateDerivedParameters(keylength);
 
             return keyParam.GetKey();
         }
